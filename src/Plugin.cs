@@ -118,10 +118,10 @@ namespace DoubleZombies
                     if (ch == null) continue;
                     z.distanceToEnable = 999f; z.zombieSprintDistance = 999f;
                     float d = Vector3.Distance(ch.Center, target.Center);
-                    // A zombie more than 100 units away is replaced 1.5 units above the target and
-                    // is not counted as valid.
+                    // A zombie more than 100 units away is replaced 1.5 units above the target, and
+                    // the replacement counts as valid.
                     if (d > 100f) { z.DestroyZombie(); SpawnZombie(target.Center + Vector3.up * 1.5f); }
-                    else valid++;
+                    valid++;
                 }
             }
             // Adds at most one zombie per tick on a 10-unit ring; with a cap of 8 and 3 valid
@@ -130,22 +130,23 @@ namespace DoubleZombies
         }
 
         /// <summary>
-        /// The prefab key is cached once found, and whichever key first instantiates successfully
-        /// becomes the cached one.
+        /// Whichever key first instantiates successfully becomes the cached prefab key.
         /// </summary>
         void SpawnZombie(Vector3 pos)
         {
-            // Try cached zombie prefab keys from Photon's pool, else a list of likely names.
+            // Try a zombie prefab key from Photon's pool, then a list of likely names.
+            string found = null;
             if (prefabKey == null && PhotonNetwork.PrefabPool is DefaultPool pool && pool.ResourceCache != null)
             {
                 foreach (string k in pool.ResourceCache.Keys)
-                    if (k != null && k.IndexOf("zombie", StringComparison.OrdinalIgnoreCase) >= 0) { prefabKey = k; break; }
+                    if (k != null && k.IndexOf("zombie", StringComparison.OrdinalIgnoreCase) >= 0) { found = k; break; }
             }
             string[] keys = prefabKey != null
                 ? new[] { prefabKey }
-                : new[] { "MushroomZombie", "Zombie", "Enemies/MushroomZombie" };
+                : new[] { found, "MushroomZombie", "Zombie", "Enemies/MushroomZombie" };
             foreach (string k in keys)
             {
+                if (k == null) continue;
                 // Exceptions are swallowed so the next name is tried; if every name fails, nothing
                 // spawns.
                 try { GameObject go = PhotonNetwork.Instantiate(k, pos, Quaternion.identity, 0); if (go != null) { prefabKey = k; break; } }

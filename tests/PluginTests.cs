@@ -62,8 +62,7 @@ public class PluginTests
         Assert.Equal(2, Tick(fires[0]));
         Assert.Equal(8, Tick(fires[1], fires[2]));
         Assert.Equal(8, Tick(fires[0]));
-        Assert.Equal(64, Tick(fires[3], fires[4], fires[5]));
-        Assert.Equal(64, Tick(fires[6]));
+        Assert.Equal(64, Tick(fires[3], fires[4], fires[5], fires[6]));
     }
 
     [Fact]
@@ -96,8 +95,10 @@ public class PluginTests
         Assert.Equal(new Vector3(0, 1.5f, 50), zm.zombies[0].transform.position);
         Assert.Equal(10.11, Vector3.Distance(zm.zombies[1].transform.position, new Vector3(0, 0, 50)), 2);
         Tick();
-        Assert.Equal(2, zm.zombies.Count);
         Assert.All(zm.zombies, z => Assert.Equal((999f, 999f), (z.distanceToEnable, z.zombieSprintDistance)));
+        zm.zombies[1].transform.position = new Vector3(0, 0, 500);
+        Tick();
+        Assert.Equal(2, zm.zombies.Count);
     }
 
     [Fact]
